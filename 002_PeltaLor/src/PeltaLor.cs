@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using static LorraRia;
+using static PeltaLor.LorraRia;
 using Newtonsoft.Json.Linq;
 using System.Runtime.InteropServices;
 
