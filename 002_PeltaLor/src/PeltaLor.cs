@@ -878,8 +878,8 @@ namespace PeltaLor
 
         public bool SetImageDefault(out int hue, out int sharpness, out int saturation, out int contrast, out int gamma)
         {
-            _camera.SetImageDefault();
             _camera.SetGammaValue(_camera.GetCameraInfo().Gamma.Value.Def);
+            _camera.SetImageDefault();
             hue = _camera.GetCameraInfo().Hue.Def;
             sharpness = _camera.GetCameraInfo().Sharpness.Def;
             saturation = _camera.GetCameraInfo().Saturation.Def;

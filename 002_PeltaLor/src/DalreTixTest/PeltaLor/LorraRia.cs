@@ -1217,7 +1217,7 @@ namespace PeltaLor
             public void GetFlipMirrorStatus(out bool mirror, out bool flip)
             {
                 JObject? json = GetFlipMirrorStatusJson();
-                if (json is null) { mirror = false; flip = false; return; }
+                if (json is null) { mirror = m_cameraInfo.Mirror; flip = m_cameraInfo.Flip; return; }
                 try
                 {
                     m_cameraInfo.Mirror = json[@"img_mirror_flip"]["mirror"].ToObject<bool>();
@@ -2005,7 +2005,7 @@ namespace PeltaLor
                 {
                     Directory.CreateDirectory(dirPath);
                 }
-                string filePath = Path.Combine(dirPath, "log_labview.txt");
+                string filePath = string.IsNullOrEmpty(LogPath) ? Path.Combine(dirPath, "log_labview.txt") : LogPath;
 
                 try
                 {
