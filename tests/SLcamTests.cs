@@ -75,6 +75,7 @@ public class SLcamTests : IDisposable
         {
             _cam.logSetLevel(SLcamLogLevel.SLCAM_LOG_OFF);
             Environment.SetEnvironmentVariable("HOME", home);
+            Directory.Delete(temp, true);
         }
     }
 
