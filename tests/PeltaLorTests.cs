@@ -348,9 +348,6 @@ public class PeltaLorTests : IDisposable
         Assert.True(_cam.GetDRCRange(out int min, out int max, out _));
         Assert.Equal((0, 100), (min, max));
         _cam.GetSaturationRange(out _, out max, out int def);
-        _cam.GetHueRange(out _, out _, out _);
-        _cam.GetSharpnessRange(out _, out _, out _);
-        _cam.GetGammaRange(out _, out _, out _);
         Assert.True(_cam.SetImageDefault(out hue, out sharpness, out saturation, out contrast, out gamma));
         Assert.Equal(def, saturation);
         Assert.Equal(contrast, (int)CameraState(ip, ip == Older ? "image" : "image_value")["contrast"]);
