@@ -89,6 +89,12 @@ public class SLcamTests : IDisposable
         Assert.True(_cam.close());
         Assert.Equal("", _cam.getUniqueName(0));
         Assert.False(_cam.GetFocus(out _));
+        // once closed, it no longer reaches the camera when another opens it
+        var other = new SLcam();
+        Assert.NotEqual(IntPtr.Zero, other.openByIndex(1));
+        Assert.False(_cam.SetHue(30));
+        Assert.False(_cam.close());
+        Assert.True(other.close());
         Assert.Equal(IntPtr.Zero, _cam.openByIndex(2));
     }
 
@@ -142,6 +148,7 @@ public class SLcamTests : IDisposable
         _cam.setCaptureContext(new SLcamVideoResolution { width = 640, height = 480 }, "MJPEG");
         Assert.True(_cam.readFrame(out int[] last));
         _cam.close();
+        Open();
         Assert.False(_cam.readFrame(out int[] frame));
         Assert.Same(last, frame);
     }

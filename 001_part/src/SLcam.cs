@@ -629,6 +629,7 @@ namespace slcam_labview
         public bool close()
         {
             int ret=slcam_close(_handle);
+            _handle = IntPtr.Zero;
             _unique_name = null;
             return CheckHResult(ret);
         }
