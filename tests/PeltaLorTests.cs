@@ -211,6 +211,11 @@ public class PeltaLorTests : IDisposable
         Assert.Equal((100, 40000), (min, max));
         _cam.GetExposure(out _, out _, out int shutterTime, out _);
         Assert.Equal(10000, shutterTime);
+        // with the camera's answers refused, the values read stay
+        Assert.True(_cam.Logout());
+        _cam.GetCameraAllInfo();
+        Assert.True(_cam.GetContrastRange(out _, out max, out _));
+        Assert.Equal(contrastMax, max);
     }
 
     [Theory]

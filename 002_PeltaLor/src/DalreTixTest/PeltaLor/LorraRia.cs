@@ -1618,6 +1618,7 @@ namespace PeltaLor
                     ["cmd"] = "support"
                 };
                 JObject res = GetRequest(json);
+                if (res is null) return;
                 LOG("getSupportFuncInfo, " + res.ToString());
             }
 
