@@ -398,6 +398,8 @@ public class PeltaLorTests : IDisposable
         {
             PeltaLor.PeltaLor.InitNet();
             Assert.Contains("init over", File.ReadAllText(log));
+            Connect(Newer).GetCameraAllInfo();
+            Assert.Contains("\"get_wireless_ipv4\": {", File.ReadAllText(log));
         }
         finally
         {

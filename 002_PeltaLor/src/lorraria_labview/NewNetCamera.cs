@@ -250,66 +250,33 @@ namespace PeltaLor
 
         public override void GetWirelessIpv4Info()
         {
-            JObject infoRecJson = GetWirelessInfoJson();
+            JObject infoRecJson = GetWirelessIpv4InfoJson();
             if (infoRecJson == null)
             {
                 return;
             }
             try
             {
-                JToken recvWirelessJson = infoRecJson["get_wireless"];
+                JToken recvWirelessJson = infoRecJson["get_wireless_ipv4"];
                 if (recvWirelessJson == null)
                 {
                     return;
                 }
 
-                m_cameraInfo.ipInfo.WirelessType = recvWirelessJson["type"]?.ToString() ?? string.Empty;
-                m_cameraInfo.ipInfo.WirelessNet = recvWirelessJson["net"]?.ToString() ?? string.Empty;
-
-                bool isApMode = string.Equals(m_cameraInfo.ipInfo.WirelessType, "AP", StringComparison.OrdinalIgnoreCase);
-
-                if (recvWirelessJson["ap_ssid"] != null)
-                {
-                    m_cameraInfo.ipInfo.WirelessApSsid = recvWirelessJson["ap_ssid"]?.ToString() ?? string.Empty;
-                    m_cameraInfo.ipInfo.WirelessApPasswd = recvWirelessJson["ap_passwd"]?.ToString() ?? string.Empty;
-                    m_cameraInfo.ipInfo.WirelessStaSsid = recvWirelessJson["sta_ssid"]?.ToString() ?? string.Empty;
-                    m_cameraInfo.ipInfo.WirelessStaPasswd = recvWirelessJson["sta_passwd"]?.ToString() ?? string.Empty;
-                    if (isApMode)
-                    {
-                        m_cameraInfo.ipInfo.WirelessSsid = m_cameraInfo.ipInfo.WirelessApSsid;
-                        m_cameraInfo.ipInfo.WirelessPasswd = m_cameraInfo.ipInfo.WirelessApPasswd;
-                    }
-                    else
-                    {
-                        m_cameraInfo.ipInfo.WirelessSsid = m_cameraInfo.ipInfo.WirelessStaSsid;
-                        m_cameraInfo.ipInfo.WirelessPasswd = m_cameraInfo.ipInfo.WirelessStaPasswd;
-                    }
-                }
-                else
-                {
-                    // compatible with old firmware version "ssid" "passwd"
-                    m_cameraInfo.ipInfo.WirelessSsid = recvWirelessJson["ssid"]?.ToString() ?? string.Empty;
-                    m_cameraInfo.ipInfo.WirelessPasswd = recvWirelessJson["passwd"]?.ToString() ?? string.Empty;
-                    if (isApMode)
-                    {
-                        m_cameraInfo.ipInfo.WirelessApSsid = m_cameraInfo.ipInfo.WirelessSsid;
-                        m_cameraInfo.ipInfo.WirelessApPasswd = m_cameraInfo.ipInfo.WirelessPasswd;
-                    }
-                    else
-                    {
-                        m_cameraInfo.ipInfo.WirelessStaSsid = m_cameraInfo.ipInfo.WirelessSsid;
-                        m_cameraInfo.ipInfo.WirelessStaPasswd = m_cameraInfo.ipInfo.WirelessPasswd;
-                    }
-                }
-
-                string wirelessEnc = recvWirelessJson["enc"]?.ToString() ?? string.Empty;
+                m_cameraInfo.ipInfo.WirelessDhcp = recvWirelessJson["dhcp"]?.ToObject<bool>() ?? false;
+                m_cameraInfo.ipInfo.WirelessIp = recvWirelessJson["ip"]?.ToString() ?? string.Empty;
+                m_cameraInfo.ipInfo.WirelessGateway = recvWirelessJson["gateway"]?.ToString() ?? string.Empty;
+                m_cameraInfo.ipInfo.WirelessNetmask = recvWirelessJson["netmask"]?.ToString() ?? string.Empty;
+                m_cameraInfo.ipInfo.WirelessDns1 = recvWirelessJson["dns1"]?.ToString() ?? string.Empty;
+                m_cameraInfo.ipInfo.WirelessDns2 = recvWirelessJson["dns2"]?.ToString() ?? string.Empty;
+                m_cameraInfo.ipInfo.WirelessMac = recvWirelessJson["mac"]?.ToString() ?? string.Empty;
             }
             catch (Exception e)
             {
-                Console.WriteLine("GetWirelessInfo failed, JSON threw an error: " + e.Message);
+                Console.WriteLine("GetWirelessIpv4Info failed, JSON threw an error: " + e.Message);
             }
 
-            LOG("GetWirelessInfo: " + MaskWirelessSecrets(infoRecJson));
+            LOG("GetWirelessIpv4Info: " + infoRecJson.ToString());
         }
 
         //! Copy wireless json for logging with passwords hidden
