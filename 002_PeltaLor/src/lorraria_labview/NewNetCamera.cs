@@ -841,7 +841,8 @@ namespace PeltaLor
                     ["hue"] = settings.Hue,
                     ["sharpness"] = settings.Sharpness,
                     ["gamma"] = settings.Gamma,
-                    ["drc"] = settings.Drc
+                    ["drc"] = settings.Drc,
+                    ["contrast_enhance"] = settings.ContrastEnhancement
                 }
             };
 
