@@ -241,6 +241,10 @@ public class PeltaLorTests : IDisposable
             _cam.GetFocusValue(out value);
             Assert.Equal(301, value);
         }
+        // with the camera's answers refused, the mode read stays
+        Assert.True(_cam.Logout());
+        Assert.True(_cam.GetFocusMode(out mode));
+        Assert.Equal(FocusMode.FocusManual, mode);
     }
 
     [Fact]

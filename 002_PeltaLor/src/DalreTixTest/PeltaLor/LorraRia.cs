@@ -1141,6 +1141,7 @@ namespace PeltaLor
             internal virtual void GetFocusInfo()
             {
                 JObject json = GetControlInfoJson();
+                if (json is null) return;
                 int FocusMode = json["get_image"]["focus_mode"].ToObject<int>();
                 m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(FocusMode);
                 m_cameraInfo.Focus.Value.Cur = json["get_image"]["focus_value"].ToObject<int>();
