@@ -13,7 +13,7 @@ namespace slcam_labview
         private const int SLCAM_MAX_DEVICES = 16;
         private const int SLCAM_MAX_CAP_SIZE = 32;
         private IntPtr _handle;
-        private int[] _myArray;
+        private int[] _frameBuffer;
         private static SLcamLogCallback _logCallback;
 
         #region dll
@@ -709,44 +709,44 @@ namespace slcam_labview
 
                 if (!CheckHResult(ret))
                 {
-                    if (_myArray != null)
-                        frameData = _myArray;
+                    if (_frameBuffer != null)
+                        frameData = _frameBuffer;
                     return false;
                 }
             
                 if (frame.width <= 0 || frame.height <= 0)
                 {
-                    if(_myArray !=null)
-                        frameData = _myArray;
+                    if(_frameBuffer !=null)
+                        frameData = _frameBuffer;
                     return false;
                 }
 
                 if (frame.data == null || frame.data.Length == 0 || frame.data[0] == IntPtr.Zero)
                 {
-                    if (_myArray !=null)
-                        frameData = _myArray;
+                    if (_frameBuffer !=null)
+                        frameData = _frameBuffer;
                     return false;
                 }
 
                 int totalPixels =  frame.width * frame.height;
-                if (_myArray == null || _myArray.Length < totalPixels)
+                if (_frameBuffer == null || _frameBuffer.Length < totalPixels)
                 {
-                    if(_myArray!=null&&_myArray.Length>85000)
+                    if(_frameBuffer!=null&&_frameBuffer.Length>85000)
                     {
-                        _myArray = null;
+                        _frameBuffer = null;
                         GC.Collect();                        
                     }
-                    _myArray = new int[totalPixels];
+                    _frameBuffer = new int[totalPixels];
                 }
 
-                int copyLength = Math.Min(totalPixels, _myArray.Length);
-                System.Runtime.InteropServices.Marshal.Copy(frame.data[0], _myArray, 0, copyLength);
+                int copyLength = Math.Min(totalPixels, _frameBuffer.Length);
+                System.Runtime.InteropServices.Marshal.Copy(frame.data[0], _frameBuffer, 0, copyLength);
                 
                 // 更新有效帧缓存
                 _lastValidFrame.width = frame.width;
                 _lastValidFrame.height = frame.height;
                 
-                frameData = _myArray;
+                frameData = _frameBuffer;
                 return true;
             }
             catch (Exception)
