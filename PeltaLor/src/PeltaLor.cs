@@ -47,9 +47,9 @@ namespace PeltaLor
             }
             else
             {
-                string TestFilePath = Path.Combine(dllDirectory, "cameras.json");
-                NetCamera.LOG("TestFilePath = " + TestFilePath);
-                ReadCurCameraInfo(TestFilePath);
+                string camerasFilePath = Path.Combine(dllDirectory, "cameras.json");
+                NetCamera.LOG("TestFilePath = " + camerasFilePath);
+                ReadCurCameraInfo(camerasFilePath);
                 NetCamera.LOG("file loading over");
             }
         }

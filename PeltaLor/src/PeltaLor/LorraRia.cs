@@ -12,52 +12,52 @@ namespace PeltaLor
 {
     unsafe class LorraRia
     {
-        const string SLCamDll = "l_sdk.dll";
+        const string LSdkDll = "l_sdk.dll";
 
         const CallingConvention cc = CallingConvention.Cdecl;
 
         // 声明外部函数
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern void l_sdk_init(string config);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern void l_sdk_discover_open(string config);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern void l_sdk_discover_run(bool start);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern void l_sdk_discover_close();
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern void l_sdk_quit();
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern void l_sdk_discover_get_devs(out IntPtr devices);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern void l_sdk_free(IntPtr memory);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_request(int id, string request,out IntPtr response);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_login(out int id,string config);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_logout(int id);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_dec_open(int decId, string config);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_dec_close(int decId);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_dec_bind(int decId, int id, int chnn, int idx, int reserved);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_dec_unbind(int decId);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_dec_get_md_data(int decId, ref IntPtr frameData);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern void l_sdk_dec_free_md_data(IntPtr frameData);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_video_record_start(int recId, l_record_info_t info);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_video_record_append_frame(int recId, IntPtr frameData);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_video_record_stop(int recId);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_md_get(int id, int chnn, int idx, int mdId, ref IntPtr buf);
-        [DllImport(SLCamDll, ExactSpelling = true, CallingConvention = cc)]
+        [DllImport(LSdkDll, ExactSpelling = true, CallingConvention = cc)]
         unsafe public static extern int l_sdk_md_buf_sub(IntPtr buf);
         public struct l_record_info_t
         {
@@ -182,12 +182,12 @@ namespace PeltaLor
                     return infos;
                 string res = Marshal.PtrToStringAnsi(response);
                 l_sdk_free(response);
-                JArray? jarry = null;
+                JArray? devices = null;
                 LOG("res length() = "+res.Length.ToString());
                 if (string.IsNullOrEmpty(res) || res.Equals("{}") || res.Length < 10)
                     return infos;
-                jarry = JArray.Parse(res);
-                foreach (var dev in jarry)
+                devices = JArray.Parse(res);
+                foreach (var dev in devices)
                 {
                     try
                     {
@@ -422,8 +422,8 @@ namespace PeltaLor
                 GetFocusRegionInfo();
                 GetExposureInfo();
                 GetWbInfo();
-                bool performance, online;
-                GetFlipMirrorStatus(out performance, out online);
+                bool mirror, flip;
+                GetFlipMirrorStatus(out mirror, out flip);
                 GetGammaValue(out int gamma);
                 GetDefogStatus();
                 GetFlickStatus();
@@ -1022,8 +1022,8 @@ namespace PeltaLor
                 if (json is null) return;
                 try
                 {
-                    int FocusMode = json[@"get_image"]["focus_mode"].ToObject<int>();
-                    m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(FocusMode);
+                    int netFocusMode = json[@"get_image"]["focus_mode"].ToObject<int>();
+                    m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(netFocusMode);
                     m_cameraInfo.Focus.Value.Cur = json[@"get_image"]["focus_value"].ToObject<int>();
                     m_cameraInfo.Exposure.Bright.Cur = json[@"get_image"]["bright"].ToObject<int>();
                     m_cameraInfo.Contrast.Cur = json[@"get_image"]["contrast"].ToObject<int>();
@@ -1142,23 +1142,23 @@ namespace PeltaLor
             {
                 JObject json = GetControlInfoJson();
                 if (json is null) return;
-                int FocusMode = json["get_image"]["focus_mode"].ToObject<int>();
-                m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(FocusMode);
+                int netFocusMode = json["get_image"]["focus_mode"].ToObject<int>();
+                m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(netFocusMode);
                 m_cameraInfo.Focus.Value.Cur = json["get_image"]["focus_value"].ToObject<int>();
             }
             public int GetFocusValue()
             {
                 JObject json = GetControlInfoJson();
-                int FocusMode = json["get_image"]["focus_mode"].ToObject<int>();
-                m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(FocusMode);
+                int netFocusMode = json["get_image"]["focus_mode"].ToObject<int>();
+                m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(netFocusMode);
                 m_cameraInfo.Focus.Value.Cur = json["get_image"]["focus_value"].ToObject<int>();
                 return m_cameraInfo.Focus.Value.Cur;
             }
             public FocusMode GetFocusMode()
             {
                 JObject json = GetControlInfoJson();
-                int FocusMode = json["get_image"]["focus_mode"].ToObject<int>();
-                m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(FocusMode);
+                int netFocusMode = json["get_image"]["focus_mode"].ToObject<int>();
+                m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(netFocusMode);
                 m_cameraInfo.Focus.Value.Cur = json["get_image"]["focus_value"].ToObject<int>();
                 return m_cameraInfo.Focus.Mode;
             }
@@ -1681,7 +1681,7 @@ namespace PeltaLor
                     _ => "auto"
                 };
             }
-            public static int ConvertNetWhiteBalanceMode2(WbMode mode)
+            public static int ConvertNetWhiteBalanceModeToInt(WbMode mode)
             {
                 return mode switch
                 {
@@ -2002,7 +2002,7 @@ namespace PeltaLor
             {
                 if (!IsLoggingEnabled) return;
 
-                string dirPath = DllHelper.GetDllDirectory(SLCamDll);
+                string dirPath = DllHelper.GetDllDirectory(LSdkDll);
                 if (!Directory.Exists(dirPath))
                 {
                     Directory.CreateDirectory(dirPath);

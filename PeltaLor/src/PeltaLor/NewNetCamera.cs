@@ -555,7 +555,7 @@ namespace PeltaLor
             m_cameraInfo.WhiteBalance.Green.Cur = green;
             m_cameraInfo.WhiteBalance.Blue.Cur = blue;
 
-            int netWbMode = LorraRia.NetCamera.ConvertNetWhiteBalanceMode2(mode);
+            int netWbMode = LorraRia.NetCamera.ConvertNetWhiteBalanceModeToInt(mode);
 
             var requestJson = new JObject
             {
@@ -945,7 +945,7 @@ namespace PeltaLor
         {
             m_cameraInfo.WhiteBalance.Temperature.Cur = temperature;
 
-            int netWbMode = LorraRia.NetCamera.ConvertNetWhiteBalanceMode2(m_cameraInfo.WhiteBalance.Mode);
+            int netWbMode = LorraRia.NetCamera.ConvertNetWhiteBalanceModeToInt(m_cameraInfo.WhiteBalance.Mode);
 
             var requestJson = new JObject
             {
