@@ -567,7 +567,7 @@ namespace slcam_labview
 
             if (index >= cameras.nb_cameras)
                 return IntPtr.Zero;
-            int ret = slcam_open(cameras.cameras[index].unique_name, out IntPtr cam);
+            slcam_open(cameras.cameras[index].unique_name, out IntPtr cam);
             _unique_name = cameras.cameras[index].unique_name;
             _handle = cam;
             return cam;
@@ -576,7 +576,7 @@ namespace slcam_labview
 
         private IntPtr open(string unique_name)
         {
-            int ret = slcam_open(unique_name, out IntPtr cam);
+            slcam_open(unique_name, out IntPtr cam);
             _handle = cam;
             return _handle;
         }
@@ -740,7 +740,7 @@ namespace slcam_labview
                 }
 
                 int copyLength = Math.Min(totalPixels, _frameBuffer.Length);
-                System.Runtime.InteropServices.Marshal.Copy(frame.data[0], _frameBuffer, 0, copyLength);
+                Marshal.Copy(frame.data[0], _frameBuffer, 0, copyLength);
                 
                 // 更新有效帧缓存
                 _lastValidFrame.width = frame.width;
@@ -1787,8 +1787,7 @@ namespace slcam_labview
         {
             if (HandleInvalid())
                 return false;
-            int e=enable ? 1 : 0;
-            return CheckHResult(slcam_set_a3xx_led(_handle,  partIndex,  e,  brightnessLevel));
+            return CheckHResult(slcam_set_a3xx_led(_handle,  partIndex,  enable ? 1 : 0,  brightnessLevel));
         }
 
 
@@ -2390,7 +2389,7 @@ namespace slcam_labview
         }
         private bool HandleInvalid()
         {
-            return _handle==IntPtr.Zero? true : false;
+            return _handle == IntPtr.Zero;
         }
     }
 }

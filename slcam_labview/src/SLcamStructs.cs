@@ -59,7 +59,7 @@ namespace slcam_labview
         [StructLayout(LayoutKind.Sequential)]
         public struct SLcamDevInfos//cameras接收电脑连着的摄像头的个数
         {
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = SLCAM_MAX_DEVICES)]
             public SLcamDevInfo[] cameras;
 
             public int nb_cameras;
@@ -76,7 +76,7 @@ namespace slcam_labview
         [StructLayout(LayoutKind.Sequential)]
         public struct SLcamVideoCaptureCapabilities
         {
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = SLCAM_MAX_CAP_SIZE)]
             public SLcamVideoCaptureCapability[] video_caps;
             public int nb_caps;
         }
