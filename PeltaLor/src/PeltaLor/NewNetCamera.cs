@@ -160,13 +160,7 @@ namespace PeltaLor
                 { "cmd", "get_wireless" }
             };
 
-            JObject recvJson = GetRequest(sendJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(sendJson);
         }
         public override JObject GetWirelessIpv4InfoJson()
         {
@@ -175,13 +169,7 @@ namespace PeltaLor
                 { "cmd", "get_wireless_ipv4" }
             };
 
-            JObject recvJson = GetRequest(sendJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(sendJson);
         }
         //! Get current wireless info from class
         public override void GetWirelessInfo()
@@ -237,8 +225,6 @@ namespace PeltaLor
                         m_cameraInfo.ipInfo.WirelessStaPasswd = m_cameraInfo.ipInfo.WirelessPasswd;
                     }
                 }
-
-                string wirelessEnc = recvWirelessJson["enc"]?.ToString() ?? string.Empty;
             }
             catch (Exception e)
             {
@@ -331,14 +317,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-
-            if (recvJson == null)
-            {
-                return null;  //get failed
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Get focus region v2 info from cache
@@ -387,8 +366,7 @@ namespace PeltaLor
         {
             string str = requestJson.ToString(Newtonsoft.Json.Formatting.None);
 
-            IntPtr result;
-            LorraRia.l_sdk_request(m_id, str, out result);
+            LorraRia.l_sdk_request(m_id, str, out IntPtr result);
             if (result == IntPtr.Zero)
             {
                 LOG("Get request failed resultStr");
@@ -792,13 +770,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if(recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Collect settings structure for image value
@@ -1025,8 +997,6 @@ namespace PeltaLor
         //! Set camera image value settings to default by restoring class cached value
         public override bool SetImageDefault()
         {
-            int netFocusMode = LorraRia.NetCamera.ConvertNetFocusMode(m_cameraInfo.Focus.Mode);
-
             return SetImageValue(m_cameraInfo.Contrast.Def,
                                         m_cameraInfo.Saturation.Def,
                                         m_cameraInfo.Hue.Def,
@@ -1595,13 +1565,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get image bool info JSON
@@ -1618,13 +1582,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get exposure info JSON
@@ -1640,13 +1598,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get white balance info JSON
@@ -1662,12 +1614,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get focus info JSON
@@ -1684,13 +1631,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get focus ROI info json from NetCameraDevice
@@ -1707,14 +1648,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-
-            if (recvJson == null)
-            {
-                return null;  //get failed
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get zoom info request json from NetCameraDevice
@@ -1731,13 +1665,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get led info request json from NetCameraDevice
@@ -1754,13 +1682,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get product ability request json from NetCameraDevice
@@ -1777,13 +1699,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get ip setting info request json from NetCameraDevice
@@ -1794,12 +1710,7 @@ namespace PeltaLor
                 { "cmd", "get_ipv4" }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get stream ability info request json from NetCameraDevice
@@ -1816,14 +1727,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get pic ability info request json from NetCameraDevice
@@ -1840,14 +1744,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get imaging ability info request json from NetCameraDevice
@@ -1864,14 +1761,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get motor ability info request json from NetCameraDevice
@@ -1888,14 +1778,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Query and get led ability info request json from NetCameraDevice
@@ -1912,14 +1795,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
     
         //! Query and get scene info request json from NetCameraDevice
@@ -1935,9 +1811,7 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         private JObject GetTofDistanceInfoJson()
@@ -1953,19 +1827,13 @@ namespace PeltaLor
                 }
             };
 
-            JObject recvJson = GetRequest(requestJson);
-            if (recvJson == null)
-            {
-                return null;
-            }
-
-            return recvJson;
+            return GetRequest(requestJson);
         }
 
         //! Collect class-cached image value to structure
         private ImageValueSettings CollectImageValueSettings()
         {
-            ImageValueSettings settings = new ImageValueSettings
+            return new ImageValueSettings
             {
                 Contrast = m_cameraInfo.Contrast.Cur,
                 Saturation = m_cameraInfo.Saturation.Cur,
@@ -1975,13 +1843,12 @@ namespace PeltaLor
                 Drc = m_cameraInfo.Drc.Cur,
                 ContrastEnhancement = m_cameraInfo.ContrastEnhancement.Cur
             };
-            return settings;
         }
 
         //! Collect class-cached image bool to structure
         private ImageBoolSettings CollectImageBoolSettings()
         {
-            ImageBoolSettings settings = new ImageBoolSettings
+            return new ImageBoolSettings
             {
                 Flip = m_cameraInfo.Flip,
                 Mirror = m_cameraInfo.Mirror,
@@ -1990,8 +1857,6 @@ namespace PeltaLor
                 Monochrome = m_cameraInfo.Monochrome,
                 SharpnessEnhancement = m_cameraInfo.SharpnessEnhancement
             };
-
-            return settings;
         }
 
         //! Set json to remote camera
@@ -1999,9 +1864,7 @@ namespace PeltaLor
         {
             string str = requestJson.ToString(Newtonsoft.Json.Formatting.None);
 
-            IntPtr result;
-            int ret;
-            ret = LorraRia.l_sdk_request(m_id, str, out result);
+            int ret = LorraRia.l_sdk_request(m_id, str, out IntPtr result);
             if (result == IntPtr.Zero)
             {
                 LOG("Set request failed");
