@@ -490,10 +490,10 @@ namespace PeltaLor
                     return false;
                 }
 
-                // 3. 直接从指针读结构体（不要自己 new 数组传！尤其是 Pack=4）
+                // 直接从指针读结构体（不要自己 new 数组传！尤其是 Pack=4）
                 md = l_md_data_t.FromIntPtr(pdata);
 
-                // 4. 更新真实分辨率
+                // 更新真实分辨率
                 if (md.w != _camera.GetCameraSettings().Resolution.Width || md.h != _camera.GetCameraSettings().Resolution.Height)
                 {
                     l_sdk_dec_free_md_data(pdata);
@@ -504,7 +504,7 @@ namespace PeltaLor
                     return false;
                 }
 
-                // 5. 确保缓冲区足够大
+                // 确保缓冲区足够大
                 int needed = md.w * md.h;
                 if (_frameBuffer.Length != needed)
                 {
@@ -513,7 +513,7 @@ namespace PeltaLor
                     _frameBuffer = new int[needed];
                 }
 
-                // 6. 拷贝数据
+                // 拷贝数据
                 Marshal.Copy(md.p_bgra, _frameBuffer, 0, _frameBuffer.Length);
                 frameData = _frameBuffer;
 
@@ -530,7 +530,7 @@ namespace PeltaLor
             }
             finally
             {
-                // 7. 必须释放解码器资源
+                // 必须释放解码器资源
                 if (pdata != IntPtr.Zero)
                 {
                     l_sdk_dec_free_md_data(pdata);
@@ -1078,7 +1078,7 @@ namespace PeltaLor
                        $"\n  pitch_888: {pitch_888}" +
                        $"\n  p_argb: 0x{p_argb.ToInt64():X}, p_abgr: 0x{p_abgr.ToInt64():X}, p_rgba: 0x{p_rgba.ToInt64():X}, p_bgra: 0x{p_bgra.ToInt64():X}" +
                        $"\n  pitch_8888: {pitch_8888}" +
-                       $"\n  data32: {data}"; ;
+                       $"\n  data32: {data}";
             }
         }
 

@@ -69,7 +69,6 @@ namespace PeltaLor
         
         public class NetCamera
         {
-#pragma warning restore CS8618, CS0169
             protected int m_id;
             protected int m_recId;
             protected int m_chnn;
@@ -176,8 +175,7 @@ namespace PeltaLor
             public static List<NetInfo> SearchAvailableCameras()
             {
                 List<NetInfo> infos = new List<NetInfo>();
-                IntPtr response;
-                l_sdk_discover_get_devs(out response);
+                l_sdk_discover_get_devs(out IntPtr response);
                 if (response == IntPtr.Zero)
                     return infos;
                 string res = Marshal.PtrToStringAnsi(response);
@@ -213,8 +211,7 @@ namespace PeltaLor
             JObject GetRequest(JObject requestJson)
             {
                 string request = requestJson.ToString(Newtonsoft.Json.Formatting.None);
-                IntPtr response;
-                _ = l_sdk_request(m_id, request, out response);
+                l_sdk_request(m_id, request, out IntPtr response);
                 if(response == IntPtr.Zero)
                 {
                     LOG("Get request failed resultStr");
@@ -1745,7 +1742,7 @@ namespace PeltaLor
                 if (json is null) return;
                 try
                 {
-                    m_cameraInfo.Focus.Region.Enable = (Boolean)json["img_roi"]["roi"];
+                    m_cameraInfo.Focus.Region.Enable = (bool)json["img_roi"]["roi"];
                     m_cameraInfo.Focus.Region.Mode = (int)json["img_roi"]["roi_mode"];
                     m_cameraInfo.Focus.Region.X.Cur = (int)json["img_roi"]["roi_x"];
                     m_cameraInfo.Focus.Region.Y.Cur = (int)json["img_roi"]["roi_y"];

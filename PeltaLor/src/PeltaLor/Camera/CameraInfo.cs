@@ -115,11 +115,8 @@ namespace PeltaLor
 
                 Console.WriteLine($"成功解析出 JSON 数组，包含 {array.Count} 个元素");
 
-                // 实例化解析器
-                var parser = new CameraInfoParser();
-
                 return array
-                    .Select(j => parser.Parse(j as JObject))
+                    .Select(j => Parse(j as JObject))
                     .Where(c => c != null)
                     .ToList();
             }
@@ -177,7 +174,7 @@ namespace PeltaLor
             }
             catch (Exception ex)
             {
-                throw new JsonParseException($"解析相机配置失败", ex);
+                throw new JsonParseException("解析相机配置失败", ex);
             }
         }
 
@@ -270,8 +267,6 @@ namespace PeltaLor
 
         private void ParseWhiteBalanceSystem(JObject json, CameraInfo camera)
         {
-            var colorModeToken = json["white_balance_mode"]?.ToString();
-
             camera.WhiteBalance.Red = ParseRGBAttributes(json, "rgb_range", "rgb_default", 0, 0);
             camera.WhiteBalance.Green = ParseRGBAttributes(json, "rgb_range", "rgb_default", 1, 0);
             camera.WhiteBalance.Blue = ParseRGBAttributes(json, "rgb_range", "rgb_default", 2, 0);
