@@ -54,7 +54,7 @@ public class PeltaLorTests : IDisposable
     }
 
     [Fact]
-    public void N1_InitNetReadsTheCatalogueBesideTheSdk()
+    public void InitNetReadsTheCatalogueBesideTheSdk()
     {
         _cam.Scan();
         Assert.True(_cam.InitCamera(Older));
@@ -64,13 +64,13 @@ public class PeltaLorTests : IDisposable
     }
 
     [Fact]
-    public void N2_ScanGivesTheIpsFound()
+    public void ScanGivesTheIpsFound()
     {
         Assert.Equal(new[] { Older, Newer, F801W }, _cam.Scan());
     }
 
     [Fact]
-    public void N3_InitCameraFromTheCatalogue()
+    public void InitCameraFromTheCatalogue()
     {
         _cam.Scan();
         Assert.True(_cam.InitCamera(Older));
@@ -99,7 +99,7 @@ public class PeltaLorTests : IDisposable
     }
 
     [Fact]
-    public void N4_StreamSettingsBeforeConnecting()
+    public void StreamSettingsBeforeConnecting()
     {
         _cam.Scan();
         Assert.True(_cam.InitCamera(Older));
@@ -146,7 +146,7 @@ public class PeltaLorTests : IDisposable
     }
 
     [Fact]
-    public void N5_ConnectAndClose()
+    public void ConnectAndClose()
     {
         _cam.SetStreamDecID(7);
         Connect(Older);
@@ -163,7 +163,7 @@ public class PeltaLorTests : IDisposable
     }
 
     [Fact]
-    public void N6_FramesAreBgraOfTheStreamSize()
+    public void FramesAreBgraOfTheStreamSize()
     {
         Assert.False(Connect(Newer).ReadFrame(out _));
         Assert.True(_cam.Open());
@@ -176,7 +176,7 @@ public class PeltaLorTests : IDisposable
     }
 
     [Fact]
-    public void N7_StreamChangesWhileOpen()
+    public void StreamChangesWhileOpen()
     {
         Connect(Older, open: true);
         Assert.True(_cam.SetResolution(1280, 720));
@@ -195,7 +195,7 @@ public class PeltaLorTests : IDisposable
     [Theory]
     [InlineData(Older, 255, 128, 200)]
     [InlineData(Newer, 100, 50, 100)]
-    public void N8_AllInfoReadsRangesFromTheCamera(string ip, int contrastMax, int contrastDef, int gainMax)
+    public void AllInfoReadsRangesFromTheCamera(string ip, int contrastMax, int contrastDef, int gainMax)
     {
         Connect(ip);
         _cam.GetCameraAllInfo();
@@ -221,7 +221,7 @@ public class PeltaLorTests : IDisposable
     [Theory]
     [InlineData(F801W)]
     [InlineData(Newer)]
-    public void N9_Focus(string ip)
+    public void Focus(string ip)
     {
         Connect(ip, ip == F801W ? 1920 : 640, ip == F801W ? 1080 : 480);
         _cam.GetCameraAllInfo();
@@ -265,7 +265,7 @@ public class PeltaLorTests : IDisposable
     [Theory]
     [InlineData(Older)]
     [InlineData(Newer)]
-    public void N10_ExposureSetsRefusedInTheWrongMode(string ip)
+    public void ExposureSetsRefusedInTheWrongMode(string ip)
     {
         Connect(ip);
         Assert.True(_cam.setExposureMode(ExposureMode.ExpManual));
@@ -285,7 +285,7 @@ public class PeltaLorTests : IDisposable
     [Theory]
     [InlineData(Older)]
     [InlineData(Newer)]
-    public void N11_WhiteBalance(string ip)
+    public void WhiteBalance(string ip)
     {
         Connect(ip);
         _cam.GetCameraAllInfo();
@@ -309,7 +309,7 @@ public class PeltaLorTests : IDisposable
     [Theory]
     [InlineData(Older)]
     [InlineData(Newer)]
-    public void N12_Switches(string ip)
+    public void Switches(string ip)
     {
         Connect(ip);
         Assert.True(_cam.SetFlip(true));
@@ -335,7 +335,7 @@ public class PeltaLorTests : IDisposable
     [Theory]
     [InlineData(Older)]
     [InlineData(Newer)]
-    public void N13_Picture(string ip)
+    public void Picture(string ip)
     {
         Connect(ip);
         _cam.GetCameraAllInfo();
@@ -365,7 +365,7 @@ public class PeltaLorTests : IDisposable
     [Theory]
     [InlineData(Older)]
     [InlineData(Newer)]
-    public void N14_ZoomCappedAtItsMax(string ip)
+    public void ZoomCappedAtItsMax(string ip)
     {
         Connect(ip);
         _cam.GetCameraAllInfo();
@@ -380,7 +380,7 @@ public class PeltaLorTests : IDisposable
     [Theory]
     [InlineData(Older)]
     [InlineData(Newer)]
-    public void N15_NetworkSetup(string ip)
+    public void NetworkSetup(string ip)
     {
         Connect(ip);
         Assert.True(_cam.SetIpv4(false, "127.0.0.20", "127.0.0.1", "255.0.0.0", "127.0.0.1", "", "02:00:00:00:00:01"));
@@ -393,7 +393,7 @@ public class PeltaLorTests : IDisposable
     }
 
     [Fact]
-    public void N16_LogGoesToTheFileSet()
+    public void LogGoesToTheFileSet()
     {
         string log = Path.GetTempFileName();
         PeltaLor.PeltaLor.SetEnableLogger(true);
@@ -414,7 +414,7 @@ public class PeltaLorTests : IDisposable
     }
 
     [Fact]
-    public void N17_RecordingWritesTheFramesRead()
+    public void RecordingWritesTheFramesRead()
     {
         string video = Path.GetTempFileName();
         Connect(Older, open: true);

@@ -51,7 +51,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U1_SessionAndLogCallbackWriteTheDesktopLog()
+    public void SessionAndLogCallbackWriteTheDesktopLog()
     {
         string home = Environment.GetEnvironmentVariable("HOME");
         string temp = Directory.CreateTempSubdirectory().FullName;
@@ -80,7 +80,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U2_FindOpenAndClose()
+    public void FindOpenAndClose()
     {
         Assert.Equal(2, _cam.getDevicesNum());
         Assert.Equal("", _cam.getUniqueName(0));
@@ -99,7 +99,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U3_CaptureSetup()
+    public void CaptureSetup()
     {
         Open();
         Assert.Equal(new[] { "MJPEG", "YUY2" }, _cam.getVideoFormat());
@@ -126,7 +126,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U4_FramesAreBgraAndMove()
+    public void FramesAreBgraAndMove()
     {
         Open();
         Assert.False(_cam.getWidthAndHeight(out _, out _));
@@ -167,7 +167,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U5_Focus()
+    public void Focus()
     {
         Open();
         Assert.True(_cam.SetFocusMode(SLcamFocusMode.SLCAM_FOCUS_MODE_MANUAL));
@@ -204,7 +204,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U6_Picture()
+    public void Picture()
     {
         Open();
         SetAndGet(_cam.SetHue, _cam.GetHue, -20, 181);
@@ -229,7 +229,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U7_Zoom()
+    public void Zoom()
     {
         Open();
         SetAndGet(_cam.SetZoom, _cam.GetZoom, 250, 401);
@@ -243,7 +243,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U8_Exposure()
+    public void Exposure()
     {
         Open();
         Assert.True(_cam.SetExposureMode(SLcamExposureMode.SLCAM_EXPOSURE_MODE_MANUAL));
@@ -270,7 +270,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U9_WhiteBalance()
+    public void WhiteBalance()
     {
         Open();
         Assert.True(_cam.SetWhiteBalanceMode(SLcamWhiteBalanceMode.SLCAM_WHITE_BALANCE_MODE_MANUAL));
@@ -294,7 +294,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U10_Leds()
+    public void Leds()
     {
         Open();
         Assert.True(_cam.GetLEDInfo(out int leds, out int parts, out int min, out int max, out _, out _));
@@ -313,7 +313,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U11_IdentityAndUpgrade()
+    public void IdentityAndUpgrade()
     {
         Open();
         Assert.True(_cam.GetVersion(out int version));
@@ -343,7 +343,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U12_Ext7()
+    public void Ext7()
     {
         Open();
         SetAndGet(_cam.SetGammaMode, _cam.GetGammaMode, (int)SLcamGammaMode.SLCAM_GAMMA_MODE_BEZIER, 2);
@@ -385,7 +385,7 @@ public class SLcamTests : IDisposable
     }
 
     [Fact]
-    public void U13_FeatureSupportByBit()
+    public void FeatureSupportByBit()
     {
         Open();
         Assert.True(_cam.GetSupport(out byte[] support));
