@@ -61,6 +61,22 @@ public class PeltaLorTests : IDisposable
         Assert.Equal(new[] { "1920*1080", "1280*720", "640*480" }, _cam.GetResolutionList());
         PeltaLor.PeltaLor.DestroyNet();
         Assert.Empty(_cam.Scan());
+        // a malformed entry leaves the rest of the catalogue
+        string catalogue = Path.Combine(AppContext.BaseDirectory, "cameras.json"), text = File.ReadAllText(catalogue);
+        JArray entries = JArray.Parse(text);
+        entries.Insert(0, new JObject { ["camera_model"] = "M114", ["focus_enable"] = "yes" });
+        try
+        {
+            File.WriteAllText(catalogue, entries.ToString());
+            PeltaLor.PeltaLor.InitNet();
+            _cam.Scan();
+            Assert.True(_cam.InitCamera(Older));
+            Assert.Equal(new[] { "1920*1080", "1280*720", "640*480" }, _cam.GetResolutionList());
+        }
+        finally
+        {
+            File.WriteAllText(catalogue, text);
+        }
     }
 
     [Fact]

@@ -174,7 +174,8 @@ namespace PeltaLor
             }
             catch (Exception ex)
             {
-                throw new JsonParseException("解析相机配置失败", ex);
+                Console.WriteLine($"解析相机配置失败: {ex.Message}");
+                return null;
             }
         }
 
