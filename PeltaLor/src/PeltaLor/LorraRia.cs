@@ -1146,6 +1146,7 @@ namespace PeltaLor
             public int GetFocusValue()
             {
                 JObject json = GetControlInfoJson();
+                if (json is null) return m_cameraInfo.Focus.Value.Cur;
                 int netFocusMode = json["get_image"]["focus_mode"].ToObject<int>();
                 m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(netFocusMode);
                 m_cameraInfo.Focus.Value.Cur = json["get_image"]["focus_value"].ToObject<int>();
@@ -1154,6 +1155,7 @@ namespace PeltaLor
             public FocusMode GetFocusMode()
             {
                 JObject json = GetControlInfoJson();
+                if (json is null) return m_cameraInfo.Focus.Mode;
                 int netFocusMode = json["get_image"]["focus_mode"].ToObject<int>();
                 m_cameraInfo.Focus.Mode = ConvertFromNetFocusMode(netFocusMode);
                 m_cameraInfo.Focus.Value.Cur = json["get_image"]["focus_value"].ToObject<int>();
