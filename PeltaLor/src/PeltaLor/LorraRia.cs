@@ -331,7 +331,11 @@ namespace PeltaLor
                     m_cameraSettings.Bitrate.Value,
                     m_cameraSettings.KeyFrameInterval.Value
                     );
-                return RequestStream();
+                if (RequestStream())
+                    return true;
+                l_sdk_dec_unbind(kStreamDecID);
+                l_sdk_dec_close(kStreamDecID);
+                return false;
             }
             // 关闭视频流，返回是否请求流关闭成功
             public bool Close()
