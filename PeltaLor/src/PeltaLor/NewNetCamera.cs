@@ -710,7 +710,7 @@ namespace PeltaLor
 
             // Gamma setting only valid while parameter mode is 0， so reset gamma
             if(info.Mode == GammaMode.kGammaNormal)
-                ret = SetImageValue(CollectImageValueSettings());
+                ret &= SetImageValue(CollectImageValueSettings());
 
             return ret;
         }
