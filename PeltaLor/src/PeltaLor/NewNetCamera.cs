@@ -1140,6 +1140,7 @@ namespace PeltaLor
 			    }
 			} catch(Exception e) {
 			    LOG("json throw an error:" + e.Message);
+			    return false;
 			}
             return true;
         }
