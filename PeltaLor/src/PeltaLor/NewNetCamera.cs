@@ -284,12 +284,12 @@ namespace PeltaLor
 
 
         //! Get current focus region info from class - v2 interface with roi_x/roi_y/roi_width/roi_height
-        private void GetFocusRegionInfoV2()
+        private bool GetFocusRegionInfoV2()
         {
             JObject focusRegionJsonV2 = GetFocusRegionInfoJsonV2();
             if (focusRegionJsonV2 == null)
             {
-                return;
+                return false;
             }
 			try{
 			    LOG("focusRegionJsonV2: " + focusRegionJsonV2.ToString());
@@ -300,7 +300,9 @@ namespace PeltaLor
 			    m_cameraInfo.Focus.RegionV2.Height = (int)focusRegionJsonV2["get_focus_region"]["roi_height"];
 			} catch(Exception e) {
 			    LOG("Json threw an error: " + e.Message);
+			    return false;
 			}
+            return true;
         }
 
         //! Get focus region info JSON from camera - v2 interface
@@ -323,7 +325,7 @@ namespace PeltaLor
         //! Get focus region v2 info from cache
         public override bool GetFocusRegionV2(out bool enable, out int x, out int y, out int width, out int height)
         {
-            GetFocusRegionInfoV2();
+            bool ret = GetFocusRegionInfoV2();
 
             enable = m_cameraInfo.Focus.RegionV2.Enable;
             x = m_cameraInfo.Focus.RegionV2.X;
@@ -331,7 +333,7 @@ namespace PeltaLor
             width = m_cameraInfo.Focus.RegionV2.Width;
             height = m_cameraInfo.Focus.RegionV2.Height;
 
-            return true;
+            return ret;
         }
 
         //! Set focus region v2 to netCamera - use v2 interface with roi_x/roi_y/roi_width/roi_height
