@@ -749,8 +749,9 @@ namespace slcam_labview
                 frameData = _frameBuffer;
                 return true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                _logCallback?.Invoke((int)SLcamLogLevel.SLCAM_LOG_ERROR, "readFrame failed: " + e.Message);
                 return false;
             }
             finally
